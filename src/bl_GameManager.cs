@@ -125,11 +125,10 @@ public class bl_GameManager : MonoBehaviour {
         }
         GameOverUI.SetActive(true);
 
-        // Camera.current can be null outside rendering callbacks, so the sound is skipped rather
-        // than throwing.
-        if (GameOverSound != null && Camera.current != null)
+        // Played at the main camera; skipped rather than throwing if the scene has none.
+        if (GameOverSound != null && Camera.main != null)
         {
-            AudioSource.PlayClipAtPoint(GameOverSound, Camera.current.transform.position);
+            AudioSource.PlayClipAtPoint(GameOverSound, Camera.main.transform.position);
         }
         FindObjectOfType<bl_CameraMovement>().FinalShake();
 

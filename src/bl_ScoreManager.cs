@@ -87,9 +87,9 @@ public class bl_ScoreManager : MonoBehaviour
 
         // A landing that earned the full MaxPoint plays the distinct max sound.
         bool isMax = (point == MaxPoint);
-        if (PointSound && Camera.current != null)
+        if (PointSound && Camera.main != null)
         {
-            AudioSource.PlayClipAtPoint(isMax ? MaxPointSounds : PointSound, Camera.current.transform.position);
+            AudioSource.PlayClipAtPoint(isMax ? MaxPointSounds : PointSound, Camera.main.transform.position);
         }
 
         if (ScoreText)
@@ -134,9 +134,9 @@ public class bl_ScoreManager : MonoBehaviour
         LastLevel = CurrentLevel;
         LevelNotifier.Play("Show", 0, 0);
 
-        if (NewLevelSound && Camera.current != null)
+        if (NewLevelSound && Camera.main != null)
         {
-            AudioSource.PlayClipAtPoint(NewLevelSound, Camera.current.transform.position);
+            AudioSource.PlayClipAtPoint(NewLevelSound, Camera.main.transform.position);
         }
     }
     #endregion
