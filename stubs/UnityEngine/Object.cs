@@ -9,8 +9,6 @@ namespace UnityEngine
 {
     public class Object
     {
-        internal static int lastId;
-        internal int id = ++lastId;
         internal bool destroyed;
         public string name;
 
@@ -35,8 +33,6 @@ namespace UnityEngine
             Engine.AwakeAll();
             return copy;
         }
-
-        internal Object Copy() { Object o = (Object)MemberwiseClone(); o.id = ++lastId; return o; }
     }
 
     public class GameObject : Object
@@ -91,7 +87,7 @@ namespace UnityEngine
                 .SelectMany(t => t.gameObject.components.OfType<T>()).ToArray();
         }
 
-        internal virtual Component CopyTo(GameObject owner) { Component c = (Component)Copy(); c.gameObject = owner; return c; }
+        internal virtual Component CopyTo(GameObject owner) { Component c = (Component)MemberwiseClone(); c.gameObject = owner; return c; }
     }
 
     public class Behaviour : Component
