@@ -92,8 +92,7 @@ public static class Program
         s.AppendLine("player " + Player.position + (on == null ? "" : " on a platform coloured " + on.GetComponent<Renderer>().material.GetColor("_UpColor")));
         bl_PlatformPointer pointer = bl_PlatformPointer.Instance;
         if (pointer.transform.parent != null) s.AppendLine("pointer at " + pointer.transform.position + " alpha " + pointer.GetComponent<Renderer>().material.GetColor("_Color").a.ToString("F2", CultureInfo.InvariantCulture));
-        bl_PlatformLine ahead = Object.FindObjectsOfType<bl_PlatformLine>().Where(l => l.transform.position.z < Player.position.z - 1)
-            .OrderBy(l => -l.transform.position.z).FirstOrDefault();
+        bl_PlatformLine ahead = LaneAhead();
         if (ahead != null)
         {
             IEnumerable<string> spans = ahead.GetComponentsInChildren<bl_Platform>(false).Select(p => p.transform)
@@ -101,6 +100,13 @@ public static class Program
             s.AppendLine("lane ahead z " + ahead.transform.position.z.ToString("F2", CultureInfo.InvariantCulture) + " " + ahead.m_Side + ": " + string.Join(" ", spans));
         }
         return s.ToString();
+    }
+
+    /// <summary>The nearest lane in front of the player, or null.</summary>
+    public static bl_PlatformLine LaneAhead()
+    {
+        return Object.FindObjectsOfType<bl_PlatformLine>().Where(l => l.transform.position.z < Player.position.z - 1)
+            .OrderBy(l => -l.transform.position.z).FirstOrDefault();
     }
 
     static GameObject Make(string name, Transform parent, float x = 0, float y = 0, float z = 0)

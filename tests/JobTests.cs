@@ -58,16 +58,11 @@ public class JobTests
         return target.GetType().GetMethod(method, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).Invoke(target, args);
     }
 
-    static bl_PlatformLine LaneAhead()
-    {
-        return Object.FindObjectsOfType<bl_PlatformLine>().Where(l => l.transform.position.z < Player.position.z - 1).OrderBy(l => -l.transform.position.z).First();
-    }
-
     // Waits until a platform of the lane ahead will be under the player when it comes down (0.78 s), jumps,
     // and returns the screen from the moment it lands.
     static string JumpOnto()
     {
-        bl_PlatformLine lane = LaneAhead();
+        bl_PlatformLine lane = Program.LaneAhead();
         float shift = lane.MoveSpeed * 0.78f * (lane.m_Side == PlatformLineSide.Right ? 1 : -1);
         for (int i = 0; i < 200 && !lane.GetComponentsInChildren<bl_Platform>(false).Any(p => Math.Abs(p.transform.position.x + shift - Player.position.x) < 0.1f); i++)
             Program.Do("wait 0.0167");
