@@ -58,7 +58,8 @@ public static class Program
                 Engine.Frame(FrameTime);
                 break;
             case "touch":
-                Input.touches.Add(new Touch { phase = TouchPhase.Began, position = new Vector2(Screen.width / 2, float.Parse(arg, CultureInfo.InvariantCulture)) });
+                foreach (string y in arg.Split(' '))
+                    Input.touches.Add(new Touch { phase = TouchPhase.Began, position = new Vector2(Screen.width / 2, float.Parse(y, CultureInfo.InvariantCulture)) });
                 Engine.Frame(FrameTime);
                 break;
             case "pause": Object.FindObjectOfType<bl_GameManager>().Pause(); break;
@@ -74,7 +75,7 @@ public static class Program
             case "gizmos":
                 foreach (MonoBehaviour b in Object.FindObjectsOfType<MonoBehaviour>()) b.GetType().GetMethod("OnDrawGizmos", Members)?.Invoke(b, null);
                 break;
-            default: Console.WriteLine("commands: wait S, space, touch Y, pause, audio, retry, next, name TEXT, menu NAME, gizmos"); break;
+            default: Console.WriteLine("commands: wait S, space, touch Y..., pause, audio, retry, next, name TEXT, menu NAME, gizmos"); break;
         }
     }
 

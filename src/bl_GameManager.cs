@@ -158,7 +158,7 @@ public class bl_GameManager : MonoBehaviour {
     {
         audioPause = !audioPause;
         AudioListener.pause = audioPause;
-        PauseImage.color = (audioPause) ? Color.red : Color.white;
+        PauseImage.color = (audioPause) ? bl_Utils.ColorUtils.HexToColor("FF335F") : Color.white;
         bl_Utils.PlayerPrefsX.SetBool(AudioPauseKey, audioPause);
     }
 

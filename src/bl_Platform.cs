@@ -162,7 +162,7 @@ public class bl_Platform : MonoBehaviour
         float VerticalCenter = m_Transform.localPosition.y + (m_Transform.localScale.y / 2);
         Vector3 PlatformCenter = new Vector3(m_Transform.localPosition.x, VerticalCenter, m_Transform.localPosition.z);
         point.y = VerticalCenter;
-        float distance = Vector3.Distance(PlatformCenter, point);
+        float distance = Vector3.Distance(PlatformCenter, point) * m_Transform.localScale.x;
         float x = (distance * MaxPoint) / (m_Transform.localScale.x /2);
         x = MaxPoint - x;
         return Mathf.RoundToInt(Mathf.Clamp(x, 1, MaxPoint));

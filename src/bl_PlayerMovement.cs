@@ -69,6 +69,7 @@ public class bl_PlayerMovement : MonoBehaviour
                 {
                     Jump();
                     rate = Time.time + 0.2f;
+                    break;
                 }
             }
         }

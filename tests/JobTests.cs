@@ -107,8 +107,8 @@ public class JobTests
         bl_PlayerMovement player = Find<bl_PlayerMovement>();
         Play("touch 1500");
         Assert.Equal(0, player.JumpCount);
-        // While paused no physics step moves the body, so only the rate limit stops the second touch.
-        Play("pause", "touch 100", "touch 100");
+        // While paused no physics step moves the body, so only the rate limit stops the other touches.
+        Play("pause", "touch 100 100", "touch 100");
         Assert.Equal(1, player.JumpCount);
         Assert.DoesNotContain("InitText", Play("pause", "wait 0.3"));
     }
@@ -231,7 +231,7 @@ public class JobTests
     {
         Begin();
         string screen = Play("audio");
-        Assert.Contains("mute icon RGBA(1.000, 0.000, 0.000, 1.000)", screen);
+        Assert.Contains("mute icon RGBA(1.000, 0.200, 0.373, 1.000)", screen);
         Assert.DoesNotContain("sound:", Capture(() => Find<bl_ScoreManager>().SetPoint(1)));
         Program.Start(false);
         Assert.Contains("mute icon RGBA(1.000, 0.200, 0.373, 1.000)", Program.Show());
@@ -280,6 +280,8 @@ public class JobTests
         Assert.Equal(10, Points(0));
         Assert.InRange(Points(0.1f), 2, 9);
         Assert.Equal(1, Points(5));
+        platform.transform.localScale = new Vector3(2, 1, 1);
+        Assert.Equal(1, Points(0.5f));
         Assert.Contains("sound: MaxPoint", Capture(() => Find<bl_ScoreManager>().SetPoint(10)));
     }
 
