@@ -72,7 +72,7 @@ public class bl_UIManager : MonoBehaviour
         info.Speed = 40;
         info.Text = string.Format("+{0}", points);
         FloatingTextPool[CurrentFloatingText].Instance(info);
-        CurrentFloatingText = (CurrentFloatingText + 1) % 10;
+        CurrentFloatingText = (CurrentFloatingText + 1) % FloatingTextPool.Count;
     }
     #endregion
 }
